@@ -1,0 +1,41 @@
+namespace GARDAREL
+{
+	internal partial class DataManager
+	{
+		private byte[] _BinaryData;
+		private string[] _Firmware;
+
+		private int _CurrentModel;
+		internal int CurrentModel {
+			get { return _CurrentModel; }
+			set { _CurrentModel = value; }
+		}
+
+		private string _CurrentDestination;
+		internal string CurrentDestination {
+			get { return _CurrentDestination; }
+			set { _CurrentDestination = value; }
+		}
+
+		private bool _Edited;
+		internal bool Edited {
+			get { return _Edited; }
+			set { _Edited = value; }
+		}
+
+		/// <summary>
+		/// Returns the stored array itself rather than a copy, so callers that modify its bytes
+		/// change the held firmware image.
+		/// </summary>
+		internal byte[] BinaryData {
+			get { return _BinaryData; }
+		}
+
+		/// <summary>
+		/// Same for the text lines: edits through this array act on the shared state.
+		/// </summary>
+		internal string[] Firmware {
+			get { return _Firmware; }
+		}
+	}
+}
