@@ -9,15 +9,6 @@ namespace GARDAREL
     /// </summary>
     partial class DataManager
     {
-        internal bool Edited { get; set; }
-
-        private byte[] _BinaryData;                    //バイナリデータ
-        private string[] _Firmware;                    //ファームウェアファイル内容
-        /// <summary>
-        /// ファームウェアファイル
-        /// </summary>
-        internal string[] Firmware { get { return _Firmware; } }
-
         internal delegate bool CheckDelegate(DataManagerID id);
 
         private Dictionary<DataManagerID, MemoryMapTableData> _MemoryMapTable;        //データテーブル

@@ -1,9 +1,34 @@
+using System.IO;
+using System.Reflection;
+using System.Text;
+
 namespace GARDAREL
 {
 	internal partial class DataManager
 	{
 		private byte[] _BinaryData;
 		private string[] _Firmware;
+
+		/// <summary>
+		/// Loads the embedded firmware image into BinaryData and builds the field table.
+		/// </summary>
+		internal DataManager()
+		{
+			_BinaryData = new byte[YCE01Utility.MemoryMapSize];
+			_Firmware = new string[0xffff];
+
+			Assembly cep = Assembly.GetExecutingAssembly();
+			using (StreamReader sr = new StreamReader(cep.GetManifestResourceStream("GARDAREL.DataManager.Firmware.mot"), Encoding.GetEncoding("utf-8")))
+			{
+				for (int i = 0; i < _Firmware.Length && !sr.EndOfStream; i++)
+				{
+					_Firmware[i] = sr.ReadLine();
+				}
+			}
+
+			FirmConvert();
+			createMemoryMapTable();
+		}
 
 		private int _CurrentModel;
 		internal int CurrentModel {

@@ -35,29 +35,29 @@ namespace GARDAREL {
         internal static readonly Dictionary<SerialManager.SendCommand, SerialResultChecker> SerialResultTable =
             new Dictionary<SerialManager.SendCommand, SerialResultChecker>{
             //送信コマンド 結果
-            { SerialManager.SendCommand.CHECKSUM                , new SerialResultChecker( new List<SerialManager.ReceiveResult>(){ SerialManager.ReceiveResult.CmdOK }
+            { SerialManager.SendCommand.CheckBlank              , new SerialResultChecker( new List<SerialManager.ReceiveResult>(){ SerialManager.ReceiveResult.CmdOK }
                                                                                          , new List<SerialManager.ReceiveResult>(){ SerialManager.ReceiveResult.CmdError ,                               SerialManager.ReceiveResult.CmdUnknown, SerialManager.ReceiveResult.CmdCheckSum}) },
-            { SerialManager.SendCommand.DATAWRITE               , new SerialResultChecker( new List<SerialManager.ReceiveResult>(){ SerialManager.ReceiveResult.CmdStatusOK }
+            { SerialManager.SendCommand.WriteMemory             , new SerialResultChecker( new List<SerialManager.ReceiveResult>(){ SerialManager.ReceiveResult.CmdStatusOK }
                                                                                          , new List<SerialManager.ReceiveResult>(){ SerialManager.ReceiveResult.CmdError , SerialManager.ReceiveResult.CmdStatusNG, SerialManager.ReceiveResult.CmdUnknown, SerialManager.ReceiveResult.CmdCheckSum, SerialManager.ReceiveResult.DataError   }) },
-            { SerialManager.SendCommand.INFORMATIONREWRITE      , new SerialResultChecker( new List<SerialManager.ReceiveResult>(){ SerialManager.ReceiveResult.CmdStatusOK }
+            { SerialManager.SendCommand.Cvrrq                   , new SerialResultChecker( new List<SerialManager.ReceiveResult>(){ SerialManager.ReceiveResult.CmdStatusOK }
                                                                                          , new List<SerialManager.ReceiveResult>(){ SerialManager.ReceiveResult.CmdError , SerialManager.ReceiveResult.CmdStatusNG, SerialManager.ReceiveResult.CmdUnknown, SerialManager.ReceiveResult.CmdCheckSum, SerialManager.ReceiveResult.DataError   }) },
-            { SerialManager.SendCommand.DATAREAD                , new SerialResultChecker( new List<SerialManager.ReceiveResult>(){ SerialManager.ReceiveResult.CmdStatusOK }
+            { SerialManager.SendCommand.CheckStatus             , new SerialResultChecker( new List<SerialManager.ReceiveResult>(){ SerialManager.ReceiveResult.CmdStatusOK }
                                                                                          , new List<SerialManager.ReceiveResult>(){ SerialManager.ReceiveResult.CmdError , SerialManager.ReceiveResult.CmdStatusNG, SerialManager.ReceiveResult.CmdUnknown, SerialManager.ReceiveResult.CmdCheckSum, SerialManager.ReceiveResult.DataError   }) },
-            { SerialManager.SendCommand.DATAERROR               , new SerialResultChecker( new List<SerialManager.ReceiveResult>(){ }
+            { SerialManager.SendCommand.ReadMemory              , new SerialResultChecker( new List<SerialManager.ReceiveResult>(){ }
                                                                                          , new List<SerialManager.ReceiveResult>(){ SerialManager.ReceiveResult.DataError }) },
-            { SerialManager.SendCommand.COMPLETE                , new SerialResultChecker( new List<SerialManager.ReceiveResult>(){ SerialManager.ReceiveResult.CmdNd }
+            { SerialManager.SendCommand.CommandMdr              , new SerialResultChecker( new List<SerialManager.ReceiveResult>(){ SerialManager.ReceiveResult.CmdNd }
                                                                                          , new List<SerialManager.ReceiveResult>(){ SerialManager.ReceiveResult.CmdError, SerialManager.ReceiveResult.CmdUnknown, SerialManager.ReceiveResult.CmdCheckSum }) },
-            { SerialManager.SendCommand.SOFTWAREMODETRANSITION  , new SerialResultChecker( new List<SerialManager.ReceiveResult>(){ SerialManager.ReceiveResult.CmdStatusOK }
+            { SerialManager.SendCommand.CommandMd               , new SerialResultChecker( new List<SerialManager.ReceiveResult>(){ SerialManager.ReceiveResult.CmdStatusOK }
                                                                                          , new List<SerialManager.ReceiveResult>(){ SerialManager.ReceiveResult.CmdError , SerialManager.ReceiveResult.CmdStatusNG, SerialManager.ReceiveResult.CmdUnknown, SerialManager.ReceiveResult.CmdCheckSum, SerialManager.ReceiveResult.DataError   }) },
-            { SerialManager.SendCommand.SOFTWAREMODECANCEL      , new SerialResultChecker( new List<SerialManager.ReceiveResult>(){ SerialManager.ReceiveResult.CmdOK }
+            { SerialManager.SendCommand.FlashErase              , new SerialResultChecker( new List<SerialManager.ReceiveResult>(){ SerialManager.ReceiveResult.CmdOK }
                                                                                          , new List<SerialManager.ReceiveResult>(){ SerialManager.ReceiveResult.CmdError, SerialManager.ReceiveResult.CmdUnknown, SerialManager.ReceiveResult.CmdCheckSum }) },
-            { SerialManager.SendCommand.SOFTWAREMODE            , new SerialResultChecker( new List<SerialManager.ReceiveResult>(){ SerialManager.ReceiveResult.CmdOK }
+            { SerialManager.SendCommand.CommandNr               , new SerialResultChecker( new List<SerialManager.ReceiveResult>(){ SerialManager.ReceiveResult.CmdOK }
                                                                                          , new List<SerialManager.ReceiveResult>(){ SerialManager.ReceiveResult.CmdError, SerialManager.ReceiveResult.CmdUnknown, SerialManager.ReceiveResult.CmdCheckSum }) },
-            { SerialManager.SendCommand.DISPLAY                 , new SerialResultChecker( new List<SerialManager.ReceiveResult>(){ SerialManager.ReceiveResult.CmdOK }
+            { SerialManager.SendCommand.Sync                    , new SerialResultChecker( new List<SerialManager.ReceiveResult>(){ SerialManager.ReceiveResult.CmdOK }
                                                                                          , new List<SerialManager.ReceiveResult>(){ SerialManager.ReceiveResult.CmdError , SerialManager.ReceiveResult.CmdStatusNG, SerialManager.ReceiveResult.CmdUnknown, SerialManager.ReceiveResult.CmdCheckSum, SerialManager.ReceiveResult.DataError   }) },
-            { SerialManager.SendCommand.FIRMWAREREVISIONREQUEST , new SerialResultChecker( new List<SerialManager.ReceiveResult>(){ SerialManager.ReceiveResult.CmdOK }
+            { SerialManager.SendCommand.FlashID                 , new SerialResultChecker( new List<SerialManager.ReceiveResult>(){ SerialManager.ReceiveResult.CmdOK }
                                                                                          , new List<SerialManager.ReceiveResult>(){ SerialManager.ReceiveResult.CmdError , SerialManager.ReceiveResult.CmdStatusNG, SerialManager.ReceiveResult.CmdUnknown, SerialManager.ReceiveResult.CmdCheckSum, SerialManager.ReceiveResult.DataError   }) },
-            { SerialManager.SendCommand.FIRMWAREREVISIONREQUEST2, new SerialResultChecker( new List<SerialManager.ReceiveResult>(){ SerialManager.ReceiveResult.CmdOK }
+            { SerialManager.SendCommand.FlashSelect             , new SerialResultChecker( new List<SerialManager.ReceiveResult>(){ SerialManager.ReceiveResult.CmdOK }
                                                                                          , new List<SerialManager.ReceiveResult>(){ SerialManager.ReceiveResult.CmdError, SerialManager.ReceiveResult.CmdUnknown, SerialManager.ReceiveResult.CmdCheckSum })}
         };
 
