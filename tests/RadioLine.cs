@@ -117,14 +117,6 @@ namespace GARDAREL.Tests
             YCE01Utility.SetDataManager(new DataManager());
             typeof(MainFrame).Assembly.GetType("GARDAREL.YCE01Main").GetMethod("getStartIniFile", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
 
-            mainFrame = new MainFrame();
-            YCE01Utility.MainObject = mainFrame;
-            if (!mainFrame.Init() || !mainFrame.Initialize())
-            {
-                throw new InvalidOperationException("The port did not open.");
-            }
-            mainFrame.Show();
-
             // A message box runs its own loop on this thread: the timer reads and closes it.
             closer = new System.Windows.Forms.Timer { Interval = 50 };
             closer.Tick += (sender, e) =>
@@ -140,6 +132,15 @@ namespace GARDAREL.Tests
                 }
             };
             closer.Start();
+
+            mainFrame = new MainFrame();
+            YCE01Utility.MainObject = mainFrame;
+            if (!mainFrame.Init() || !mainFrame.Initialize())
+            {
+                throw new InvalidOperationException("The port did not open.");
+            }
+            mainFrame.Show();
+
             return mainFrame;
         }
 

@@ -13,6 +13,7 @@ namespace Radio
     {
         private const string CMDOK = "#CMDOK\r\n";
         private const string CMDER = "#CMDER\r\n";
+        private static readonly string CFLSD = withCheckSum("#CFLSD\t00\t");
 
         private static readonly byte[] flash = new byte[0x1000000];
 
@@ -82,13 +83,13 @@ namespace Radio
                     {
                         flash[address + i] = Convert.ToByte(fields[3].Substring(i * 2, 2), 16);
                     }
-                    return withCheckSum("#CFLSD\t00\t");
+                    return CFLSD;
                 case "#CFLSR":
-                    return withCheckSum("#CFLSD\t00\t");
+                    return CFLSD;
                 case "#CFLMC":
                     if (fields[1] == "01")
                     {
-                        return withCheckSum("#CFLSD\t00\t");
+                        return CFLSD;
                     }
                     if (fields[1] == "03")
                     {
