@@ -500,9 +500,9 @@ namespace GARDAREL
                         }
 
                         byte[] data = new byte[qmax];
-                        // BinaryData is indexed by the offset inside the area, not by the absolute
-                        // position that is sent to the device.
-                        Array.Copy(DataManager.BinaryData, position - pair.Position, data, 0, qmax);
+                        // BinaryData is indexed by the offset from the first area's position, the
+                        // address the image starts at, not by the position sent to the device.
+                        Array.Copy(DataManager.BinaryData, position - YCE01Utility.WriteAreaTable[0].Position, data, 0, qmax);
 
                         int n = 0;
                         // Each block gets up to RetryCount attempts. Every attempt starts with a
@@ -619,15 +619,20 @@ namespace GARDAREL
             catch
             {
             
-                // Any exception ends the run. The message is shown only when the serial manager
-                // was never created, that is, when Init had not run. It is shown here because
+                // Any exception ends the run with Dialog01_22. When the serial manager was never
+                // created, that is, when Init had not run, the message is shown here, because
                 // e.Cancel sends RunWorkerCompleted down the Cancel branch, which shows nothing.
+                // Otherwise RunWorkerCompleted shows it from Result.
                 if(_serialManager == null)
                 {
                     e.Cancel = true;
                     e.Result = YCE01Resources.Dialog01_22;
                     string message = (string)e.Result;
                     MessageBox.Show(message, YCE01Resources.CaptionProgramToRadio, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                }
+                else
+                {
+                    e.Result = YCE01Resources.Dialog01_22;
                 }
                 
             }

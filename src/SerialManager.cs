@@ -206,15 +206,15 @@ namespace GARDAREL
                         break;
                     case SendCommand.FlashErase:
                         cmd = Format_CFLER;
-                        cmd += getCheckSum(cmd) + "\r\n;";
+                        cmd += getCheckSum(cmd) + "\r\n";
                         break;
                     case SendCommand.CheckBlank:
                         cmd = Format_CFLCB;
-                        cmd += getCheckSum(cmd) + "\r\n;";
+                        cmd += getCheckSum(cmd) + "\r\n";
                         break;
                     case SendCommand.CommandNr:
                         cmd = Format_CMDNR;
-                        cmd += getCheckSum(cmd) + "\r\n;";
+                        cmd += getCheckSum(cmd) + "\r\n";
                         break;
                     case SendCommand.FlashID:
                         cmd = Format_CFLID;
@@ -223,19 +223,19 @@ namespace GARDAREL
                         {
                             cmd = Format_CFLID_AIS;
                         }
-                        cmd += getCheckSum(cmd) + "\r\n;";
+                        cmd += getCheckSum(cmd) + "\r\n";
                         break;
                     case SendCommand.CommandMd:
                         cmd = Format_CMDMD;
-                        cmd += getCheckSum(cmd) + "\r\n;";
+                        cmd += getCheckSum(cmd) + "\r\n";
                         break;
                     case SendCommand.CommandMdr:
                         cmd = Format_CMDMDR;
-                        cmd += getCheckSum(cmd) + "\r\n;";
+                        cmd += getCheckSum(cmd) + "\r\n";
                         break;
                     case SendCommand.Cvrrq:
                         cmd = Format_CVRRQ;
-                        cmd += getCheckSum(cmd) + "\r\n;";
+                        cmd += getCheckSum(cmd) + "\r\n";
                         break;
                     case SendCommand.FlashSelect:
                         cmd = Format_CFLSL;
@@ -250,7 +250,7 @@ namespace GARDAREL
                                 cmd += "03\t";
                                 break;
                         }
-                        cmd += getCheckSum(cmd) + "\r\n;";
+                        cmd += getCheckSum(cmd) + "\r\n";
                         break;
 
                     default:
@@ -492,10 +492,9 @@ namespace GARDAREL
                         {
                             int idxa = line.IndexOf(CVRDQ);
                             line = line.Substring(idxa);
-                            // The reply is cut to a fixed 20 characters from #CVRDQ. A shorter
-                            // chunk throws and is discarded, and checkSum then needs exactly three
-                            // fields.
-                            line = line.Substring(0, 20);
+                            // The reply is cut after its first CRLF. Without one only "#" is
+                            // left and checkSum fails; checkSum then needs exactly three fields.
+                            line = line.Substring(0, line.IndexOf("\r\n") + 2);
                             string[] parts = line.Split(new char[] { '\t' });
                             if (checkSum(line) && (parts.Length == 3))
                             {

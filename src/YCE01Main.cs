@@ -127,9 +127,8 @@ namespace GARDAREL
               {
                   string comName = (string)obj.GetPropertyValue("DeviceID");
                   string str = (string)obj.GetPropertyValue("Caption");
-                  // Caption can be null for some ports, in which case StartsWith throws and the
-                  // outer catch in Main handles it.
-                  if ( str.StartsWith("GX6500") || str.StartsWith("GX6000") ){
+                  // Caption can be null for some ports; such a port is passed over.
+                  if ( str != null && (str.StartsWith("GX6500") || str.StartsWith("GX6000")) ){
                       SerialRadioData componentData = new SerialRadioData(); 
                       componentData.ComPort = comName;
                       componentData.Caption = str;

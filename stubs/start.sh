@@ -1,7 +1,7 @@
 #!/bin/bash
 # Starts the program on the stand-ins: socat makes the serial line, the radio stand-in answers on
 # one end, and GARDAREL.exe finds the other through the System.Management stand-in.
-# Usage: bash stubs/start.sh [VERSION]   (8 characters; under xvfb-run -a where there is no desktop)
+# Usage: bash stubs/start.sh [VERSION]   (under xvfb-run -a where there is no desktop)
 set -e
 cd "$(dirname "$0")/.."
 dotnet build src

@@ -38,7 +38,7 @@ namespace GARDAREL.Tests
 
         internal string FlashImage { get { return Path.Combine(folder, "flash.bin"); } }
 
-        internal RadioLine(Func<string, string> answer = null)
+        internal RadioLine(Func<string, string> answer = null, string version = Version)
         {
             string ports = Path.Combine(folder, "ports");
             Directory.CreateDirectory(ports);
@@ -51,7 +51,7 @@ namespace GARDAREL.Tests
 
             if (answer == null)
             {
-                start("mono", Path.Combine(Output, "Radio.exe") + " " + radioEnd + " " + Version + " " + FlashImage);
+                start("mono", Path.Combine(Output, "Radio.exe") + " " + radioEnd + " " + version + " " + FlashImage);
                 waitUntil(() => { lock (Received) { return Received.Exists(l => l.StartsWith("[ready]")); } });
                 return;
             }
@@ -67,7 +67,7 @@ namespace GARDAREL.Tests
             {
                 try
                 {
-                    string command = radioPort.ReadLine().TrimStart(';');
+                    string command = radioPort.ReadLine();
                     lock (Received) { Received.Add(command); }
                     string reply = answer(command);
                     if (reply != null)

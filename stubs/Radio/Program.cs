@@ -1,6 +1,6 @@
 // Stand-in for the radio: answers, on the other end of socat's pty pair, what SerialManager
 // sends, and keeps a 24-bit flash image that the end of a write run saves to a file.
-// Usage: mono Radio.exe PORT VERSION IMAGEFILE (VERSION is 8 characters).
+// Usage: mono Radio.exe PORT VERSION IMAGEFILE.
 using System;
 using System.Collections.Generic;
 using System.IO;
