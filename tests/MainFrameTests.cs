@@ -52,15 +52,7 @@ namespace GARDAREL.Tests
                 {
                     using (RadioLine line = new RadioLine())
                     {
-                        MainFrame mainFrame = line.StartProgram(10000);
-                        if (areas != null)
-                        {
-                            setWriteAreas(areas);
-                        }
-                        Button start = RadioLine.Field<Button>(mainFrame, "buttonMainFormStart");
-                        RadioLine.Pump(() => start.Enabled, 30);
-                        start.PerformClick();
-                        RadioLine.Pump(() => line.Messages.Count > 0, 120);
+                        writeRun(line, areas);
 
                         Assert.Equal(new[] { YCE01Resources.Dialog00_01 }, line.Messages);
                         byte[] flash = File.ReadAllBytes(line.FlashImage);
@@ -84,12 +76,7 @@ namespace GARDAREL.Tests
             {
                 using (RadioLine line = new RadioLine())
                 {
-                    MainFrame mainFrame = line.StartProgram(10000);
-                    setWriteAreas("<DataWriteArea><Data Position=\"E80000\" Size=\"0\" /></DataWriteArea>");
-                    Button start = RadioLine.Field<Button>(mainFrame, "buttonMainFormStart");
-                    RadioLine.Pump(() => start.Enabled, 30);
-                    start.PerformClick();
-                    RadioLine.Pump(() => line.Messages.Count > 0, 120);
+                    writeRun(line, "<DataWriteArea><Data Position=\"E80000\" Size=\"0\" /></DataWriteArea>");
 
                     Assert.Null(YCE01Utility.WriteAreaTable);
                     Assert.Equal(new[] { YCE01Resources.Dialog01_22 }, line.Messages);
@@ -97,10 +84,22 @@ namespace GARDAREL.Tests
             });
         }
 
-        private static void setWriteAreas(string xml)
+        /// <summary>
+        /// Starts the program, loads the write table from areas when given, presses Start after the
+        /// check run and waits for the run's message.
+        /// </summary>
+        private static void writeRun(RadioLine line, string areas)
         {
-            typeof(YCE01Utility).GetMethod("createWriteAreaTableByStream", BindingFlags.NonPublic | BindingFlags.Static)
-                .Invoke(null, new object[] { new StreamReader(new MemoryStream(Encoding.UTF8.GetBytes(xml))) });
+            MainFrame mainFrame = line.StartProgram(10000);
+            if (areas != null)
+            {
+                typeof(YCE01Utility).GetMethod("createWriteAreaTableByStream", BindingFlags.NonPublic | BindingFlags.Static)
+                    .Invoke(null, new object[] { new StreamReader(new MemoryStream(Encoding.UTF8.GetBytes(areas))) });
+            }
+            Button start = RadioLine.Field<Button>(mainFrame, "buttonMainFormStart");
+            RadioLine.Pump(() => start.Enabled, 30);
+            start.PerformClick();
+            RadioLine.Pump(() => line.Messages.Count > 0, 120);
         }
 
         [Fact]
