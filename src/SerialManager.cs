@@ -80,10 +80,10 @@ namespace GARDAREL
         /// All # commands are tab-separated fields followed by a two-hex-digit XOR checksum and
         /// CRLF.
         /// </summary>
-        private const string Format_CEPSR = "#CFLSR\t00\t";
+        private const string Format_CFLSR = "#CFLSR\t00\t";
         private const string Format_CMDOK = "#CMDOK\r\n";
-        private const string Format_CEPRD = "#CFLRR\t{0:X6}\t{1:X2}\t";
-        private const string Format_CEPWR = "#CFLWR\t{0:X6}\t{1:X2}\t{2}\t";
+        private const string Format_CFLRR = "#CFLRR\t{0:X6}\t{1:X2}\t";
+        private const string Format_CFLWR = "#CFLWR\t{0:X6}\t{1:X2}\t{2}\t";
         private const string Format_CFLER = "#CFLER\t000000\t";
         private const string Format_CFLCB = "#CFLCB\t000000\t";
         private const string Format_CFLSL = "#CFLSL\t";
@@ -101,8 +101,8 @@ namespace GARDAREL
         private const string Format_PMTK_Erase = "$PMTK184,1*22\r\n";
 
         // 機種固有
-        private const string CEPSD = "#CFLSD";
-        private const string CEPDT = "#CFLRD";
+        private const string CFLSD = "#CFLSD";
+        private const string CFLRD = "#CFLRD";
         private const string CMDOK = "#CMDOK\r\n";
         private const string CMDER = "#CMDER\r\n";
         private const string CMDUN = "#CMDUN\r\n";
@@ -190,7 +190,7 @@ namespace GARDAREL
                     case SendCommand.CheckStatus:
                         // The checksum covers every character before it, including the trailing
                         // tab.
-                        cmd = Format_CEPSR + getCheckSum(Format_CEPSR) + "\r\n";
+                        cmd = Format_CFLSR + getCheckSum(Format_CFLSR) + "\r\n";
                         break;
                     case SendCommand.RepOK:
                         cmd = Format_CMDOK;
@@ -293,7 +293,7 @@ namespace GARDAREL
             try
             {
                 string data = byteToString(buffer);
-                string cmd = string.Format(Format_CEPWR, position, size, data);
+                string cmd = string.Format(Format_CFLWR, position, size, data);
                 cmd += getCheckSum(cmd) + "\r\n";
 
                 byte[] buff = Encoding.ASCII.GetBytes(cmd);
@@ -321,7 +321,7 @@ namespace GARDAREL
 
             try
             {
-                string cmd = string.Format(Format_CEPRD, position, size);
+                string cmd = string.Format(Format_CFLRR, position, size);
                 cmd += getCheckSum(cmd) + "\r\n";
 
                 byte[] buff = Encoding.ASCII.GetBytes(cmd);
@@ -509,9 +509,9 @@ namespace GARDAREL
                             }
                         }
 
-                        if (line.Contains(CEPSD))
+                        if (line.Contains(CFLSD))
                         {
-                            int idx = line.IndexOf(CEPSD);
+                            int idx = line.IndexOf(CFLSD);
                             line = line.Substring(idx);
                             // #CFLSD is taken as 14 characters: name, tab, two-digit status, tab,
                             // checksum and CRLF. Status "00" means OK.
@@ -536,7 +536,7 @@ namespace GARDAREL
 
                         // Matched only at the start of the chunk. The fields are address, size and
                         // data hex, plus checksum and CRLF as the fifth field.
-                        if (line.StartsWith(CEPDT))
+                        if (line.StartsWith(CFLRD))
                         {
                             string[] parts = line.Split(new char[] { '\t' });
                             if (checkSum(line) && (parts.Length == 5))
