@@ -391,10 +391,6 @@ namespace GARDAREL
                 {
                     sum ^= inStr[i];
                 }
-                else
-                {
-                    sum = sum;
-                }
             }
             return ((byte)sum).ToString("X2");
         }
