@@ -627,8 +627,7 @@ namespace GARDAREL
                 {
                     e.Cancel = true;
                     e.Result = YCE01Resources.Dialog01_22;
-                    string message = (string)e.Result;
-                    MessageBox.Show(message, YCE01Resources.CaptionProgramToRadio, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    MessageBox.Show(YCE01Resources.Dialog01_22, YCE01Resources.CaptionProgramToRadio, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
                 else
                 {
