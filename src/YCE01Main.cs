@@ -74,9 +74,9 @@ namespace GARDAREL
 
 
                 // 接続ポート検出
-                getStartIniFile();
+                detectRadioPort();
 
-                // getStartIniFile must run first, because it exits the process unless exactly one
+                // detectRadioPort must run first, because it exits the process unless exactly one
                 // radio is found and it stores the COM port.
                 MainFrame mainFrame = new MainFrame();
 
@@ -120,7 +120,7 @@ namespace GARDAREL
         /// <summary>
         /// シリアルポート検出処理
         /// </summary>
-        private static void getStartIniFile() {
+        private static void detectRadioPort() {
              List<SerialRadioData> _SerialRadioDataList = new List<SerialRadioData>();
               ManagementClass mgnClass = new ManagementClass("Win32_SerialPort");
               foreach (ManagementObject obj in mgnClass.GetInstances())

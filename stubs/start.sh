@@ -9,7 +9,7 @@ dotnet build stubs/Radio
 out=$PWD/src/bin/Debug/net48
 run=$(mktemp -d)
 mkdir "$run/ports"
-# The port's caption must start with a model name that getStartIniFile accepts.
+# The port's caption must start with a model name that detectRadioPort accepts.
 model=$(grep -o 'StartsWith("[^"]*")' src/YCE01Main.cs | head -1 | cut -d'"' -f2)
 socat pty,raw,echo=0,link="$run/ports/$model" pty,raw,echo=0,link="$run/radio" &
 socat_pid=$!

@@ -17,7 +17,7 @@ namespace GARDAREL.Tests
 {
     /// <summary>
     /// The radio's serial line as stubs/start.sh makes it: socat's pty pair, the program's end in a
-    /// port folder under a caption that getStartIniFile accepts. On the other end answers either the
+    /// port folder under a caption that detectRadioPort accepts. On the other end answers either the
     /// radio stand-in or, for the error paths, the test's own function (null: no answer). The test
     /// run has stubs/ptyserial.c preloaded, as the program has.
     /// </summary>
@@ -115,7 +115,7 @@ namespace GARDAREL.Tests
             YCE01Utility.RetryInterval = 20;
             YCE01Utility.CreateWriteAreaTable();
             YCE01Utility.SetDataManager(new DataManager());
-            typeof(MainFrame).Assembly.GetType("GARDAREL.YCE01Main").GetMethod("getStartIniFile", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            typeof(MainFrame).Assembly.GetType("GARDAREL.YCE01Main").GetMethod("detectRadioPort", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
 
             // A message box runs its own loop on this thread: the timer reads and closes it.
             closer = new System.Windows.Forms.Timer { Interval = 50 };

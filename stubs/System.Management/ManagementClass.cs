@@ -1,4 +1,4 @@
-// Stand-in for the System.Management (WMI) members that getStartIniFile calls; Mono's own
+// Stand-in for the System.Management (WMI) members that detectRadioPort calls; Mono's own
 // throws NotImplementedException there. It lists the entries of one folder as serial ports.
 using System;
 using System.Collections.Generic;
