@@ -623,15 +623,11 @@ namespace GARDAREL
                 // created, that is, when Init had not run, the message is shown here, because
                 // e.Cancel sends RunWorkerCompleted down the Cancel branch, which shows nothing.
                 // Otherwise RunWorkerCompleted shows it from Result.
+                e.Result = YCE01Resources.Dialog01_22;
                 if(_serialManager == null)
                 {
                     e.Cancel = true;
-                    e.Result = YCE01Resources.Dialog01_22;
                     MessageBox.Show(YCE01Resources.Dialog01_22, YCE01Resources.CaptionProgramToRadio, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                }
-                else
-                {
-                    e.Result = YCE01Resources.Dialog01_22;
                 }
                 
             }
